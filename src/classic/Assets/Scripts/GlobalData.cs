@@ -1,0 +1,4 @@
+public class GlobalData {
+	// edicion gratuita con anuncios
+	public static bool isLite = true;
+}
