@@ -31,10 +31,10 @@ public static class Escenas
 		int numero = digits == "" ? MainMenu.currentLevel : int.Parse(digits);
 		switch ((numero - 1) % layouts)
 		{
-			case 0: agulla(world); break;
-			case 1: semaforo(world); break;
-			case 2: rocas(world); break;
-			default: carretera(world); break;
+			case 0: conAgulla(world); break;
+			case 1: conSemaforo(world); break;
+			case 2: conRocas(world); break;
+			default: conCarretera(world); break;
 		}
 	}
 
@@ -52,26 +52,12 @@ public static class Escenas
 	}
 
 	// the red train must be switched onto the curve to reach the red station
-	static void agulla(WorldUpdater world)
+	static void conAgulla(WorldUpdater world)
 	{
 		world.tutorial = "TUTORIAL_1";
 		world.minClicks = 1;
 		rectas(-15, 0, 6, 0);
-		GameObject cruce = pieza("cruce_agulla", 17.5f, 2.5f, 0);
-		GameObject plano = pieza("hilight_plane", 17.5f, 2.5f, 0, cruce);
-		plano.AddComponent<Renderer>().material.color = new Color(1, 1, 0, 1);
-		plano.AddComponent<HighlightPlane>();
-		GameObject anim = pieza("agulla_anim", 17.5f, 2.5f, 0, cruce);
-		anim.AddComponent<Animation>();
-		GameObject agulla = pieza("agulla", 17.5f, 2.5f, 0, anim);
-		agulla.AddComponent<Railway_2x2_bifurc>().tipo_bifurcacion = 2;
-		agulla.AddComponent<Collider>().isTrigger = true;
-		pieza("railways_bifurc_a_01", 17.5f, 2.5f, 0, agulla).AddComponent<Renderer>();
-		pieza("railways_bifurc_b_01", 17.5f, 2.5f, 0, agulla).AddComponent<Renderer>();
-		GameObject palanca = pieza("palanca", 12, 6, 0);
-		palanca.AddComponent<Animation>();
-		palanca.AddComponent<Collider>().isTrigger = true;
-		palanca.AddComponent<Agulles>().bifurcacion = cruce;
+		agulla(17.5f, 2.5f);
 		recta(25, 0, 0);
 		estacion(30, 0, 0, 2);
 		recta(20, 10, 90);
@@ -81,7 +67,7 @@ public static class Escenas
 	}
 
 	// the green train waits at the light while the red one crosses; opened too soon, they crash
-	static void semaforo(WorldUpdater world)
+	static void conSemaforo(WorldUpdater world)
 	{
 		world.minClicks = 1;
 		rectas(-5, 0, 5, 0);
@@ -101,29 +87,29 @@ public static class Escenas
 		campanaTrigger.radius = 5;
 		campana.AddComponent<AudioSource>().clip = new AudioClip { name = "campana" };
 		campana.AddComponent<PlayAudioOnTrain>();
-		GameObject vaca = pieza("vaca", 26, -8, 0);
-		vaca.tag = "cow";
-		vaca.AddComponent<Rigidbody>().isKinematic = true;
-		vaca.AddComponent<Cow>();
+		vaca(26, -8);
 		tren("locomotive_red", 1, 0, 0, 0, false);
 		tren("locomotive_green", 2, 20, -20, 90, false);
 	}
 
-	// one TNT for the rocks on the red train's way; spent on the other rocks, the level is lost
-	static void rocas(WorldUpdater world)
+	// one TNT for the rocks on the red train's way; spent on the rocks of the siding, the level is lost;
+	// switched onto the siding, the train runs off its end
+	static void conRocas(WorldUpdater world)
 	{
 		world.minClicks = 1;
 		world.numTNT = 1;
-		rectas(-5, 0, 4, 0);
-		luz("Railway_rocks", "rocas", 15, 0, 0);
-		recta(20, 0, 0);
-		estacion(25, 0, 0, 1);
-		luz("Railway_rocks", "rocas_2", 10, 15, 0);
+		rectas(-5, 0, 3, 0);
+		agulla(12.5f, 2.5f);
+		luz("Railway_rocks", "rocas", 20, 0, 0);
+		recta(25, 0, 0);
+		estacion(30, 0, 0, 1);
+		luz("Railway_rocks", "rocas_2", 15, 10, 90);
+		vaca(18, 17);
 		tren("locomotive_red", 1, 0, 0, 0, false);
 	}
 
 	// the cars wait at the road light; let go while the red train crosses, a car is hit
-	static void carretera(WorldUpdater world)
+	static void conCarretera(WorldUpdater world)
 	{
 		world.minClicks = 0;
 		rectas(-5, 0, 7, 0);
@@ -138,6 +124,34 @@ public static class Escenas
 		coche("car_1", 17.5f, -20, 90);
 		coche("car_2", 17.5f, -30, 90);
 		tren("locomotive_red", 1, 0, 0, 0, false);
+	}
+
+	// a switch of tipo 2 (the straight way along its bottom row, the curve up its right column) with its lever
+	public static void agulla(float x, float z)
+	{
+		GameObject cruce = pieza("cruce_agulla", x, z, 0);
+		GameObject plano = pieza("hilight_plane", x, z, 0, cruce);
+		plano.AddComponent<Renderer>().material.color = new Color(1, 1, 0, 1);
+		plano.AddComponent<HighlightPlane>();
+		GameObject anim = pieza("agulla_anim", x, z, 0, cruce);
+		anim.AddComponent<Animation>();
+		GameObject agulla = pieza("agulla", x, z, 0, anim);
+		agulla.AddComponent<Railway_2x2_bifurc>().tipo_bifurcacion = 2;
+		agulla.AddComponent<Collider>().isTrigger = true;
+		pieza("railways_bifurc_a_01", x, z, 0, agulla).AddComponent<Renderer>();
+		pieza("railways_bifurc_b_01", x, z, 0, agulla).AddComponent<Renderer>();
+		GameObject palanca = pieza("palanca", x - 5, z + 4, 0);
+		palanca.AddComponent<Animation>();
+		palanca.AddComponent<Collider>().isTrigger = true;
+		palanca.AddComponent<Agulles>().bifurcacion = cruce;
+	}
+
+	static void vaca(float x, float z)
+	{
+		GameObject vaca = pieza("vaca", x, z, 0);
+		vaca.tag = "cow";
+		vaca.AddComponent<Rigidbody>().isKinematic = true;
+		vaca.AddComponent<Cow>();
 	}
 
 	public static GameObject pieza(string name, float x, float z, float deg, GameObject parent = null)

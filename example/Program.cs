@@ -87,6 +87,8 @@ public static class Program
 		{
 			if (d.kind == "label" && d.text != "" && d.text != last)
 				Console.WriteLine("  label \"" + d.text.Replace("\n", " ") + "\"");
+			if (d.kind == "field")
+				Console.WriteLine("  field \"" + d.text + "\"");
 			if (d.kind == "button" && d.enabled && (d.texture != null || d.text != ""))
 				Console.WriteLine(string.Format("  button {0} at ({1:0}, {2:0})", d.texture ?? d.text, d.rect.x + d.rect.width / 2, d.rect.y + d.rect.height / 2));
 			last = d.kind == "label" ? d.text : null;

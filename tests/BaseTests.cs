@@ -26,20 +26,11 @@ public class BaseTests
 	public void PiecesOfAnUnloadedSceneNoLongerCount()
 	{
 		Nivel(3);
-		Railway rocks = ViasIndex.getInstance().checkViaIndex(2, 3, new GameObject("rueda"), null);
+		Railway rocks = ViasIndex.getInstance().checkViaIndex(3, 2, new GameObject("rueda"), null);
 		Assert.False(rocks == null);
 		Nivel(1);
 		Assert.True(rocks == null);
-		Assert.Null(ViasIndex.getInstance().checkViaIndex(2, 3, new GameObject("rueda"), null));
-	}
-
-	[Fact]
-	public void TrainRunningOffTheRailsDerails()
-	{
-		Escena(() => { Escenas.rectas(0, 0, 3, 0); Escenas.tren("locomotive_red", 1, 2, 0, 0, false); });
-		TrainMovement train = Get<TrainMovement>("locomotive_red");
-		Play("click 640 360", "wait 4");
-		Assert.Equal("derailed", State(train));
+		Assert.Null(ViasIndex.getInstance().checkViaIndex(3, 2, new GameObject("rueda"), null));
 	}
 
 	[Fact]

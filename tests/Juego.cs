@@ -26,6 +26,10 @@ public static class Juego
 		Play("wait 0.1");
 	}
 
+	// the main menu after the splash screens, and level selection
+	public static void Menu() { Nuevo(); Play("wait 7"); }
+	public static void Seleccion() { Menu(); Play("press playbg", "wait 1.1"); }
+
 	// level n of the first world, loaded as the game loads it, READY not yet clicked
 	public static WorldUpdater Nivel(int n)
 	{
@@ -54,6 +58,11 @@ public static class Juego
 	public static bool Shows(string textOrTexture)
 	{
 		return Host.drawn.Any(d => d.text == textOrTexture || d.texture == textOrTexture);
+	}
+
+	public static string Text(string key, string name = null, string value = null)
+	{
+		return name == null ? LocaleManager.getLiteral(key) : LocaleManager.getLiteral(key, name, value);
 	}
 
 	public static T Get<T>(string name) where T : Component
