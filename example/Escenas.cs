@@ -82,9 +82,7 @@ public static class Escenas
 		recta(30, 15, 0);
 		estacion(35, 15, 0, 2);
 		GameObject campana = pieza("campana", 10, 0, 0);
-		Collider campanaTrigger = campana.AddComponent<Collider>();
-		campanaTrigger.isTrigger = true;
-		campanaTrigger.radius = 5;
+		trigger(campana, 5);
 		campana.AddComponent<AudioSource>().clip = new AudioClip { name = "campana" };
 		campana.AddComponent<PlayAudioOnTrain>();
 		vaca(26, -8);
@@ -118,7 +116,7 @@ public static class Escenas
 			pieza(z == -7.5f ? "carretera_semaforo" : "Road_01", 17.5f, z, 90).AddComponent<Road_01>();
 		GameObject semaforo = pieza("semaforo_carretera", 21, -7.5f, 0);
 		semaforo.AddComponent<Semaforo>().via = GameObject.Find("carretera_semaforo");
-		GameObject.Find("carretera_semaforo").AddComponent<Collider>().isTrigger = true;
+		trigger(GameObject.Find("carretera_semaforo"), 0.5f);
 		pieza("barrera", 14, -3, 0).AddComponent<BarrierClicker>();
 		pieza("monedas", 5, 10, 0).AddComponent<CoinsAnim>();
 		coche("car_1", 17.5f, -20, 90);
@@ -127,7 +125,7 @@ public static class Escenas
 	}
 
 	// a switch of tipo 2 (the straight way along its bottom row, the curve up its right column) with its lever
-	public static void agulla(float x, float z)
+	static void agulla(float x, float z)
 	{
 		GameObject cruce = pieza("cruce_agulla", x, z, 0);
 		GameObject plano = pieza("hilight_plane", x, z, 0, cruce);
@@ -137,13 +135,21 @@ public static class Escenas
 		anim.AddComponent<Animation>();
 		GameObject agulla = pieza("agulla", x, z, 0, anim);
 		agulla.AddComponent<Railway_2x2_bifurc>().tipo_bifurcacion = 2;
-		agulla.AddComponent<Collider>().isTrigger = true;
+		trigger(agulla, 0.5f);
 		pieza("railways_bifurc_a_01", x, z, 0, agulla).AddComponent<Renderer>();
 		pieza("railways_bifurc_b_01", x, z, 0, agulla).AddComponent<Renderer>();
 		GameObject palanca = pieza("palanca", x - 5, z + 4, 0);
 		palanca.AddComponent<Animation>();
-		palanca.AddComponent<Collider>().isTrigger = true;
+		trigger(palanca, 0.5f);
 		palanca.AddComponent<Agulles>().bifurcacion = cruce;
+	}
+
+	// what a tap reaches, or what the trains set off
+	static void trigger(GameObject o, float radius)
+	{
+		Collider c = o.AddComponent<Collider>();
+		c.isTrigger = true;
+		c.radius = radius;
 	}
 
 	static void vaca(float x, float z)
@@ -163,7 +169,7 @@ public static class Escenas
 		return o;
 	}
 
-	public static Railway_1x1 recta(float x, float z, float deg, GameObject parent = null)
+	static Railway_1x1 recta(float x, float z, float deg, GameObject parent = null)
 	{
 		return pieza("Railway_1x1", x, z, deg, parent).AddComponent<Railway_1x1>();
 	}
@@ -173,7 +179,7 @@ public static class Escenas
 		for (int i = 0; i < n; i++) recta(x + 5 * i, z, deg);
 	}
 
-	public static void estacion(float x, float z, float deg, int color)
+	static void estacion(float x, float z, float deg, int color)
 	{
 		Railway_1x1 r = recta(x, z, deg);
 		r.name = "estacion_" + color;
@@ -183,12 +189,12 @@ public static class Escenas
 	}
 
 	// a light guards the rail under Railway_semaforo; rocks are a light whose rail is under Railway_rocks
-	public static void luz(string parent, string name, float x, float z, float deg)
+	static void luz(string parent, string name, float x, float z, float deg)
 	{
 		GameObject grupo = pieza(parent, x, z, deg);
 		Railway_1x1 via = recta(x, z, deg, grupo);
 		via.name = name;
-		via.gameObject.AddComponent<Collider>().isTrigger = true;
+		trigger(via.gameObject, 0.5f);
 		pieza("semaforo_" + name, x + 3, z + 3, 0).AddComponent<Semaforo>().via = grupo;
 	}
 
@@ -219,9 +225,7 @@ public static class Escenas
 		rueda<CarWheelsMove>(c, "TrainPointTras", 1, -1.5f, deg);
 		float a = deg * Mathf.PI / 180;
 		GameObject bumper = pieza("Parachoques", x + 2.5f * Mathf.Cos(a), z + 2.5f * Mathf.Sin(a), 0, c);
-		Collider bumperTrigger = bumper.AddComponent<Collider>();
-		bumperTrigger.isTrigger = true;
-		bumperTrigger.radius = 2.5f;
+		trigger(bumper, 2.5f);
 		bumper.AddComponent<Parachoques>();
 		pieza("explosion", x, z, 0, c).active = false;
 	}

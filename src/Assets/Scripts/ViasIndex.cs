@@ -15,32 +15,6 @@ public class ViasIndex {
 		return instance;
 	}
 
-	private static void addIndex<T>(Dictionary<string, List<T>> index, int ix, int iz, T pieza) where T : MonoBehaviour {
-		string key = ix + "_" + iz;
-		if (!index.ContainsKey(key))
-			index[key] = new List<T>();
-		index[key].RemoveAll(p => p == null);
-		if (!index[key].Contains(pieza))
-			index[key].Add(pieza);
-	}
-
-	// la pieza de la celda: la actual si esta entre ellas, si no la primera
-	private static T findIndex<T>(Dictionary<string, List<T>> index, int nx, int nz, T current) where T : MonoBehaviour {
-		List<T> piezas;
-		T next = null;
-		if (index.TryGetValue(nx + "_" + nz, out piezas)) {
-			foreach (T p in piezas) {
-				if (p == null)
-					continue;
-				if (p == current)
-					return p;
-				if (next == null)
-					next = p;
-			}
-		}
-		return next;
-	}
-
 	public void addViaIndex(int ix, int iz, Railway via) {
 		addIndex(vias, ix, iz, via);
 	}
@@ -50,23 +24,37 @@ public class ViasIndex {
 	}
 
 	public Railway checkViaIndex(int nx, int nz, GameObject wheel, Railway current) {
-		Railway next = findIndex(vias, nx, nz, current);
-		if (next != current) {
-			if (current != null)
-				current.OnTriggerExitNew(wheel);
-			if (next != null)
-				next.OnTriggerEnterNew(wheel);
-		}
-		return next;
+		return checkIndex(vias, nx, nz, current, v => v.OnTriggerExitNew(wheel), v => v.OnTriggerEnterNew(wheel));
 	}
 
 	public Road checkRoadIndex(int nx, int nz, GameObject wheel, Road current) {
-		Road next = findIndex(roads, nx, nz, current);
+		return checkIndex(roads, nx, nz, current, r => r.OnTriggerExitNew(wheel), r => r.OnTriggerEnterNew(wheel));
+	}
+
+	private static void addIndex<T>(Dictionary<string, List<T>> index, int ix, int iz, T pieza) where T : MonoBehaviour {
+		string key = ix + "_" + iz;
+		if (!index.ContainsKey(key))
+			index[key] = new List<T>();
+		index[key].RemoveAll(p => p == null);
+		if (!index[key].Contains(pieza))
+			index[key].Add(pieza);
+	}
+
+	// la pieza de la celda: la actual si esta entre ellas, si no la primera; al cambiar, la rueda sale de una y entra en la otra
+	private static T checkIndex<T>(Dictionary<string, List<T>> index, int nx, int nz, T current, System.Action<T> exit, System.Action<T> enter) where T : MonoBehaviour {
+		List<T> piezas;
+		T next = null;
+		if (index.TryGetValue(nx + "_" + nz, out piezas)) {
+			foreach (T p in piezas) {
+				if (p != null && (p == current || next == null))
+					next = p;
+			}
+		}
 		if (next != current) {
 			if (current != null)
-				current.OnTriggerExitNew(wheel);
+				exit(current);
 			if (next != null)
-				next.OnTriggerEnterNew(wheel);
+				enter(next);
 		}
 		return next;
 	}
