@@ -17,6 +17,7 @@ public static class Juego
 			f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 		typeof(MainMenu).GetField("unlocking_level", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
 		typeof(MainMenu).GetField("fistTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+		MainMenu.default_anchor = TextAnchor.MiddleCenter;
 		InAppPayments.storePaysForTest = false;
 		Host.quit = false;
 		Host.sounds.Clear();

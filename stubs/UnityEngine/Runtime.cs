@@ -155,7 +155,7 @@ namespace UnityEngine
 			public int frame;
 		}
 
-		// the objects of the loaded scene, live ones only
+		// the objects of the loaded scene
 		public static List<GameObject> Objects() { return objects.ToList(); }
 
 		// unloads the scene and builds the named one (the first name given is scene 0)
