@@ -10,7 +10,7 @@ namespace UnityEngine
 		public bool isKinematic;
 		public float mass = 1;
 
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
 		public void AddForce(Vector3 force)
 		{
