@@ -124,8 +124,8 @@ public static class Escenas
 		tren("locomotive_red", 1, 0, 0, 0, false);
 	}
 
-	// a switch of tipo 2 (the straight way along its bottom row, the curve up its right column) with its lever
-	static void agulla(float x, float z)
+	// a switch, by default of tipo 2 (the straight way along its bottom row, the curve up its right column), with its lever
+	public static void agulla(float x, float z, int tipo = 2, float deg = 0)
 	{
 		GameObject cruce = pieza("cruce_agulla", x, z, 0);
 		GameObject plano = pieza("hilight_plane", x, z, 0, cruce);
@@ -133,8 +133,8 @@ public static class Escenas
 		plano.AddComponent<HighlightPlane>();
 		GameObject anim = pieza("agulla_anim", x, z, 0, cruce);
 		anim.AddComponent<Animation>();
-		GameObject agulla = pieza("agulla", x, z, 0, anim);
-		agulla.AddComponent<Railway_2x2_bifurc>().tipo_bifurcacion = 2;
+		GameObject agulla = pieza("agulla", x, z, deg, anim);
+		agulla.AddComponent<Railway_2x2_bifurc>().tipo_bifurcacion = tipo;
 		trigger(agulla, 0.5f);
 		pieza("railways_bifurc_a_01", x, z, 0, agulla).AddComponent<Renderer>();
 		pieza("railways_bifurc_b_01", x, z, 0, agulla).AddComponent<Renderer>();

@@ -16,8 +16,19 @@ public static class Program
 		PlayerPrefs.path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 		Escenas.start();
 		string line;
-		while (!Host.quit && (line = Console.ReadLine()) != null && Command(line)) { }
+		while (!Host.quit && (line = Console.ReadLine()) != null && Read(line)) { }
 		if (Host.quit) Console.WriteLine("the game quit");
+	}
+
+	// a command whose words cannot be read is said so, and the game goes on
+	static bool Read(string line)
+	{
+		try { return Command(line); }
+		catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException || e is ArgumentException)
+		{
+			Console.WriteLine("cannot read: " + line);
+			return true;
+		}
 	}
 
 	// one command of the player; false for quit

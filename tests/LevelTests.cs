@@ -126,6 +126,19 @@ public class LevelTests
 		Play("wait 10");
 		Assert.Equal("done", State(red));
 		Assert.InRange(red.transform.Find("TrainPointDel").position.z, 12.5f, 17.5f);
+
+		Nivel(1);
+		Play("press play", "click 640 360");
+		while (Train("locomotive_red").transform.Find("TrainPointDel").position.x < 23) Host.Step();
+		Play("wait 0.1", "tap agulla");
+		Assert.Equal(0, WorldUpdater.num_clicks);
+		Assert.Equal(Color.red, Get<HighlightPlane>("hilight_plane").renderer.material.color);
+
+		Escena(() => Escenas.agulla(17.5f, 2.5f, 3, 90));
+		Railway_2x2_bifurc turned = Get<Railway_2x2_bifurc>("agulla");
+		GameObject wheel = new GameObject("rueda");
+		Assert.Same(turned, ViasIndex.getInstance().checkViaIndex(2, 1, wheel, turned));
+		Assert.Null(ViasIndex.getInstance().checkViaIndex(3, -1, wheel, turned));
 	}
 
 	[Fact]
@@ -267,7 +280,7 @@ public class LevelTests
 		Assert.Equal(x, Train("locomotive_red").transform.position.x);
 		Play("press play", "wait 1");
 		Assert.True(Train("locomotive_red").transform.position.x > x);
-		Play("key Escape", "wait 0.1");
+		Play("key Escape", "key Escape", "wait 0.1");
 		Assert.True(Shows("PAUSED"));
 		Play("key Escape", "wait 0.1");
 		Assert.Equal("Menu", Application.loadedLevelName);

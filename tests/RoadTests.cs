@@ -68,6 +68,7 @@ public class RoadTests
 		Escena(() =>
 		{
 			Escenas.pieza("curva", 17.5f, 2.5f, 0).AddComponent<Road_curve>();
+			Escenas.pieza("curva_359", 47.5f, 2.5f, 359).AddComponent<Road_curve>();
 			Escenas.coche("car", 10, -30, 0);
 		});
 		Road_curve curve = Get<Road_curve>("curva");
@@ -75,6 +76,8 @@ public class RoadTests
 		foreach (int[] cell in new[] { new[] { 3, 0 }, new[] { 4, 0 }, new[] { 4, 1 }, new[] { 3, -1 }, new[] { 4, -1 }, new[] { 5, 0 }, new[] { 5, 1 } })
 			Assert.Same(curve, ViasIndex.getInstance().checkRoadIndex(cell[0], cell[1], wheel, curve));
 		Assert.Null(ViasIndex.getInstance().checkRoadIndex(3, 1, wheel, curve));
+		Road_curve turned = Get<Road_curve>("curva_359");
+		Assert.Same(turned, ViasIndex.getInstance().checkRoadIndex(9, -1, wheel, turned));
 
 		wheel.transform.position = new Vector3(17.5f, 4.4f, -2.4f);
 		wheel.GetComponent<CarWheelsMove>().updatepos();

@@ -79,6 +79,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKey(KeyCode key) { return Host.key == key; }
+		public static bool GetKeyDown(KeyCode key) { return GetKey(key) && Host.keyBefore != key; }
 		public static bool GetMouseButton(int button) { return button == 0 && Host.click != null; }
 		public static bool GetMouseButtonDown(int button) { return GetMouseButton(button); }
 

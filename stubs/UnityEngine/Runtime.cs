@@ -139,6 +139,7 @@ namespace UnityEngine
 		public static bool quit;
 		public static Vector2? click;
 		public static KeyCode? key;
+		internal static KeyCode? keyBefore;
 		public static string typed;
 		internal static bool clickTaken;
 		internal static string pending;
@@ -218,6 +219,7 @@ namespace UnityEngine
 				if (b.active) Send(b, "OnGUI");
 			}
 			click = null;
+			keyBefore = key;
 			key = null;
 			typed = null;
 			if (pending != null)

@@ -21,7 +21,7 @@ public class Railway_2x2_bifurc : Railway {
 	private int MODO_CURVA  = 1;
 	private int state;
 	
-	private bool  hay_tren ;
+	private int  hay_tren ;
 	private bool  animacion;
 	
 	private HighlightPlane high ;
@@ -74,7 +74,7 @@ public class Railway_2x2_bifurc : Railway {
 		
 		float iang1 = (ang)/(Mathf.PI/2);
 		
-		int iang = (int)iang1;
+		int iang = (int)Mathf.Round(iang1);
 		iang = iang % 4;
 		
 		ViasIndex.getInstance().addViaIndex(ix, iz , this );
@@ -105,7 +105,7 @@ public class Railway_2x2_bifurc : Railway {
 		//Tocando la via
 		int other_ang ;
 		if (other.tag == "trainpoint") {
-			hay_tren = true;
+			hay_tren++;
 			animacion = true;
 			
 			high.setDisabled();
@@ -145,7 +145,7 @@ public class Railway_2x2_bifurc : Railway {
 	public override void OnTriggerExitNew(GameObject other) {
 		//Tocando la via
 		if (other.tag == "trainpoint") {
-			hay_tren = false;
+			hay_tren--;
 			
 			TrainWheelsMove tf = other.GetComponent<TrainWheelsMove>() ;
 			tf.setTipoVia(0, transform.rotation*Vector3.right, cx, cz, ang, false);
@@ -158,7 +158,7 @@ public class Railway_2x2_bifurc : Railway {
 	public override void FixedUpdate ()
 	{
 		
-		if (animacion && (!transform.parent.animation.isPlaying ) && ( !palanca.animation.isPlaying ) && (!hay_tren) ) {
+		if (animacion && (!transform.parent.animation.isPlaying ) && ( !palanca.animation.isPlaying ) && (hay_tren == 0) ) {
 			high.setEnabled();
 			animacion = false;
 		}
@@ -171,7 +171,7 @@ public class Railway_2x2_bifurc : Railway {
 	
 	public override void changeState() {
 		
-		if ( transform.parent.animation.isPlaying || palanca.animation.isPlaying || hay_tren ) {
+		if ( transform.parent.animation.isPlaying || palanca.animation.isPlaying || hay_tren > 0 ) {
 		
 			high.setError();
 		

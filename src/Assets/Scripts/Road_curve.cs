@@ -20,7 +20,7 @@ public class Road_curve : Road {
 		int ix = (int)Mathf.Round((transform.position.x-2.5f)/5);
 		int iz = (int)Mathf.Round((transform.position.z-2.5f)/5);
 		
-		iang = (int)Mathf.Round((ang)*2/Mathf.PI);
+		iang = (int)Mathf.Round((ang)*2/Mathf.PI) % 4;
 		if (iang == 0) { 
 			ViasIndex.getInstance().addRoadIndex(ix, iz , this );
 			ViasIndex.getInstance().addRoadIndex(ix+1, iz , this );

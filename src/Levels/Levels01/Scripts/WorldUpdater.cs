@@ -267,7 +267,7 @@ public class WorldUpdater : MonoBehaviour
     }
 
     if (Application.platform == RuntimePlatform.Android)
-			if (Input.GetKey(KeyCode.Escape)||Input.GetKey(KeyCode.Menu)||Input.GetKey(KeyCode.Home))
+			if (Input.GetKeyDown(KeyCode.Escape)||Input.GetKeyDown(KeyCode.Menu)||Input.GetKeyDown(KeyCode.Home))
 				if(state==0){
 					AudioSource.PlayClipAtPoint(click_clip, transform.position);
 					Application.LoadLevel(0);			

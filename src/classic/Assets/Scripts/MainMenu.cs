@@ -437,7 +437,7 @@ public class MainMenu : MonoBehaviour
 	{
 		
 		
-		if (Application.platform==RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+		if (Application.platform==RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (state<=STATE_MAIN_MENU)
 			{
