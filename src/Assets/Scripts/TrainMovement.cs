@@ -9,12 +9,12 @@ public class TrainMovement:MonoBehaviour
 {
 	public TrainMovement()
 	{
-		this.maxSpeed = (float)10;
-		this.walkingSnappyness = (float)2;
-		this.y_pos = (float)4.4f;
+		this.maxSpeed = 10;
+		this.walkingSnappyness = 2;
+		this.y_pos = 4.4f;
 		this.estado_tren = TrainMovement.ESTADO_PARADO;
 		this.estado_tren_anterior = TrainMovement.ESTADO_PARADO;
-		this.last_ang = (float)-100000;
+		this.last_ang = -100000;
 		this.audioPrimerArranque = true;
 	}
 	
@@ -147,7 +147,7 @@ public class TrainMovement:MonoBehaviour
 		this.train_tras = tras.GetComponent<TrainWheelsMove>();
 		this.train_del.setOtherWheels(this.train_tras);
 		this.train_tras.setOtherWheels(this.train_del);
-		this.vel_act = (float)0;
+		this.vel_act = 0;
 		this.sentido = 1;
 		this.descarrilado = 0;
 		if (this.is_wagon)
@@ -173,7 +173,7 @@ public class TrainMovement:MonoBehaviour
 		Transform exp = null;
 		exp = transform.Find("fireworks");
 		exp.gameObject.SetActiveRecursively(true);
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1);
 		AudioSource.PlayClipAtPoint(TrainMovement.fireworks_clip, transform.position);
 	}
 	
@@ -200,7 +200,7 @@ public class TrainMovement:MonoBehaviour
 		{
 			audio.Stop();
 			yield return new WaitForSeconds(UnityEngine.Random.value);
-			audio.volume = (float)1;
+			audio.volume = 1;
 			audio.clip = this.starting_clip1;
 			audio.loop = false;
 			audio.Play();
@@ -240,10 +240,10 @@ public class TrainMovement:MonoBehaviour
 				if (this.train_del.frenando)
 				{
 					this.estado_tren = TrainMovement.ESTADO_FRENANDO;
-					this.vel_act -= (float)5.5f * vel_wal * this.train_del.frenado_velocidad;
+					this.vel_act -= 5.5f * vel_wal * this.train_del.frenado_velocidad;
 					if (this.vel_act <= 0)
 					{
-						this.vel_act = (float)0;
+						this.vel_act = 0;
 						this.estado_tren = TrainMovement.ESTADO_PARADO;
 						if (this.color > 0)
 						{
@@ -373,7 +373,7 @@ public class TrainMovement:MonoBehaviour
 	
 	public virtual void  stopTrain()
 	{
-		this.vel_act = (float)0;
+		this.vel_act = 0;
 	}
 	
 	public virtual void  descarrilar()
@@ -382,7 +382,7 @@ public class TrainMovement:MonoBehaviour
 		{
 			return;
 		}
-		this.tiempo_descarrilado = (float)0;
+		this.tiempo_descarrilado = 0;
 		this.descarrilado = 1;
 		renderer.material.SetTexture("_MainTex", this.burn_text);
 		StartCoroutine("playExplosionDelayed");
@@ -557,8 +557,8 @@ public class TrainWheelsMove:MonoBehaviour
 {
 	public TrainWheelsMove()
 	{
-		this.radius = (float)7.85f;
-		this.frenado_velocidad = (float)1;
+		this.radius = 7.85f;
+		this.frenado_velocidad = 1;
 		this.starting = true;
 		this.currentViaX = -1000000;
 		this.currentViaZ = -1000000;
@@ -647,13 +647,13 @@ public class TrainWheelsMove:MonoBehaviour
 	public virtual void  calculateNextPoint(float vel_act, int sentido)
 	{
 		float dt = 0;
-		float dt2 = (float)2.5;
+		float dt2 = 2.5f;
 		float distance2 = 0;
 		if (this.tipo_via == 1 || this.tipo_via == 4)
 		{
 			if (this.tipo_via == 4)
 			{
-				dt2 = (float)5;
+				dt2 = 5;
 			}
 			dt = this.distance + vel_act * Time.deltaTime;
 			if (this.ang == 0)
@@ -753,7 +753,7 @@ public class TrainWheelsMove:MonoBehaviour
 		this.frenando = freno;
 		if (this.frenando)
 		{
-			this.frenado_velocidad = (float)1;
+			this.frenado_velocidad = 1;
 		}
 		this.cx = cx0;
 		this.cz = cz0;
@@ -776,20 +776,20 @@ public class TrainWheelsMove:MonoBehaviour
 		Vector3 vec1 = new Vector3();
 		Vector3 vec2 = new Vector3();
 		float dot = 0;
-		float dt = (float)2.5;
+		float dt = 2.5f;
 		float end_ang = 0;
 		float ang = 0;
 		float dist_ang = 0;
 		if (this.tipo_via == 1 || this.tipo_via == 3 || this.tipo_via == 4)
 		{
-			this.ang = this.ang % (float)Mathf.PI;
-			if (this.ang < (float)0.2f)
+			this.ang = this.ang % Mathf.PI;
+			if (this.ang < 0.2f)
 			{
-				this.ang = (float)0;
+				this.ang = 0;
 			}
 			if (this.tipo_via == 4)
 			{
-				dt = (float)5;
+				dt = 5;
 			}
 			else
 			{
@@ -814,17 +814,17 @@ public class TrainWheelsMove:MonoBehaviour
 			}
 			dist1 = Vector2.Distance(new Vector2(cx1, cz1), new Vector2(this.nextx, this.nextz));
 			dist2 = Vector2.Distance(new Vector2(cx2, cz2), new Vector2(this.nextx, this.nextz));
-			vec1 = new Vector3(cx2 - cx1, (float)0, cz2 - cz1);
+			vec1 = new Vector3(cx2 - cx1, 0, cz2 - cz1);
 			if (this.tipo_rueda == 0)
 			{
-				vec2 = new Vector3(this.nextx - this.other_wheels.nextx, (float)0, this.nextz - this.other_wheels.nextz);
+				vec2 = new Vector3(this.nextx - this.other_wheels.nextx, 0, this.nextz - this.other_wheels.nextz);
 			}
 			else
 			{
-				vec2 = new Vector3(this.other_wheels.nextx - this.nextx, (float)0, this.other_wheels.nextz - this.nextz);
+				vec2 = new Vector3(this.other_wheels.nextx - this.nextx, 0, this.other_wheels.nextz - this.nextz);
 			}
 			dot = Vector3.Dot(vec1, vec2);
-			if (!(dot < (float)0))
+			if (!(dot < 0))
 			{
 				this.sentido = 1;
 				this.distance = dist1;
@@ -848,11 +848,11 @@ public class TrainWheelsMove:MonoBehaviour
 				dist_ang = Mathf.Atan2(this.nextz - this.cz, this.nextx - this.cx);
 				if (!(end_ang >= ang))
 				{
-					end_ang += (float)2 * Mathf.PI;
+					end_ang += 2 * Mathf.PI;
 				}
 				if (!(dist_ang >= ang))
 				{
-					dist_ang += (float)2 * Mathf.PI;
+					dist_ang += 2 * Mathf.PI;
 				}
 				ang = Mathf.Abs(dist_ang - ang);
 				end_ang = Mathf.Abs(dist_ang - end_ang);
@@ -880,20 +880,20 @@ public class TrainWheelsMove:MonoBehaviour
 			{
 				if (this.tipo_via == 6)
 				{
-					cx1 = this.cx + this.radius * Mathf.Cos(Mathf.PI - this.ang + (float)Mathf.PI / 2);
-					cz1 = this.cz + this.radius * Mathf.Sin(Mathf.PI - this.ang + (float)Mathf.PI / 2);
-					cx2 = this.cx + this.radius * Mathf.Cos(3 * Mathf.PI / 2 - this.ang + (float)Mathf.PI / 2);
-					cz2 = this.cz + this.radius * Mathf.Sin(3 * Mathf.PI / 2 - this.ang + (float)Mathf.PI / 2);
+					cx1 = this.cx + this.radius * Mathf.Cos(Mathf.PI - this.ang + Mathf.PI / 2);
+					cz1 = this.cz + this.radius * Mathf.Sin(Mathf.PI - this.ang + Mathf.PI / 2);
+					cx2 = this.cx + this.radius * Mathf.Cos(3 * Mathf.PI / 2 - this.ang + Mathf.PI / 2);
+					cz2 = this.cz + this.radius * Mathf.Sin(3 * Mathf.PI / 2 - this.ang + Mathf.PI / 2);
 					ang = Mathf.Atan2(cz1 - this.cz, cx1 - this.cx);
 					end_ang = Mathf.Atan2(cz2 - this.cz, cx2 - this.cx);
 					dist_ang = Mathf.Atan2(this.nextz - this.cz, this.nextx - this.cx);
 					if (!(end_ang >= ang))
 					{
-						end_ang += (float)2 * Mathf.PI;
+						end_ang += 2 * Mathf.PI;
 					}
 					if (!(dist_ang >= ang))
 					{
-						dist_ang += (float)2 * Mathf.PI;
+						dist_ang += 2 * Mathf.PI;
 					}
 					ang = Mathf.Abs(dist_ang - ang);
 					end_ang = Mathf.Abs(dist_ang - end_ang);
@@ -914,8 +914,8 @@ public class TrainWheelsMove:MonoBehaviour
 					{
 						dist_ang = Mathf.PI / 2 - dist_ang;
 					}
-					this.nextx = this.cx + this.radius * Mathf.Cos(dist_ang + Mathf.PI - this.ang + (float)Mathf.PI / 2);
-					this.nextz = this.cz + this.radius * Mathf.Sin(dist_ang + Mathf.PI - this.ang + (float)Mathf.PI / 2);
+					this.nextx = this.cx + this.radius * Mathf.Cos(dist_ang + Mathf.PI - this.ang + Mathf.PI / 2);
+					this.nextz = this.cz + this.radius * Mathf.Sin(dist_ang + Mathf.PI - this.ang + Mathf.PI / 2);
 				}
 			}
 		}
@@ -926,7 +926,7 @@ public class TrainWheelsMove:MonoBehaviour
 	{
 		while (ang < 0)
 		{
-			ang += (float)2 * Mathf.PI;
+			ang += 2 * Mathf.PI;
 		}
 		return ang;
 	}
