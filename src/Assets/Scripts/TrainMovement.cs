@@ -152,8 +152,7 @@ public class TrainMovement:MonoBehaviour
 		this.descarrilado = 0;
 		if (this.is_wagon)
 		{
-			GameObject[] gos;
-			gos = GameObject.FindGameObjectsWithTag("Player");
+			GameObject[] gos = GameObject.FindGameObjectsWithTag("Player");
 			for (var i = 0; i < gos.Length; i++)
 			{
 				this.locomotive = gos[i].GetComponent<TrainMovement>();
@@ -170,8 +169,7 @@ public class TrainMovement:MonoBehaviour
 	
 	public virtual IEnumerator playFireworks()
 	{
-		Transform exp = null;
-		exp = transform.Find("fireworks");
+		Transform exp = transform.Find("fireworks");
 		exp.gameObject.SetActiveRecursively(true);
 		yield return new WaitForSeconds(1);
 		AudioSource.PlayClipAtPoint(TrainMovement.fireworks_clip, transform.position);
@@ -320,17 +318,8 @@ public class TrainMovement:MonoBehaviour
 				this.train_tras.lastx = this.train_tras.nextx;
 				this.train_tras.lastz = this.train_tras.nextz;
 				float nx = (this.train_del.nextx + this.train_tras.nextx) / 2;
-				Vector3 v = transform.position;
-				v.x = nx;
-				transform.position = v;
-				float py = this.y_pos;
-				v = transform.position;
-				v.y = py;
-				transform.position = v;
 				float nz = (this.train_del.nextz + this.train_tras.nextz) / 2;
-				v = transform.position;
-				v.z = nz;
-				transform.position = v;
+				transform.position = new Vector3(nx, this.y_pos, nz);
 				float angle = Mathf.Atan2(this.train_del.nextz - this.train_tras.nextz, this.train_del.nextx - this.train_tras.nextx);
 				if (this.last_ang != -100000)
 				{
@@ -357,15 +346,7 @@ public class TrainMovement:MonoBehaviour
 			if (!this.is_wagon)
 			{
 				trans = transform.Find("burned_floor");
-				Vector3 v = trans.transform.position;
-				v.x = this.position_explosion.x;
-				trans.transform.position = v;
-				v = trans.transform.position;
-				v.y = this.position_explosion.y;
-				trans.transform.position = v;
-				v = trans.transform.position;
-				v.z = this.position_explosion.z;
-				trans.transform.position = v;
+				trans.transform.position = this.position_explosion;
 			}
 			this.shadow.active = false;
 		}
@@ -532,8 +513,7 @@ public class TrainMovement:MonoBehaviour
 	
 	public virtual void  desactivarRegalo()
 	{
-		GameObject[] gos;
-		gos = GameObject.FindGameObjectsWithTag("Player");
+		GameObject[] gos = GameObject.FindGameObjectsWithTag("Player");
 		foreach (var pgo in gos)
 		{
 			var tm = pgo.GetComponent<TrainMovement>();
