@@ -705,14 +705,7 @@ public class TrainWheelsMove:MonoBehaviour
 		{
 			this.last_vx = this.nextx;
 			this.last_vz = this.nextz;
-			if (this.tipo_rueda == 0)
-			{
-				this.calculateNextPoint(vel_act, this.sentido);
-			}
-			else
-			{
-				this.calculateNextPoint(vel_act, this.sentido);
-			}
+			this.calculateNextPoint(vel_act, this.sentido);
 			this.nextx = this.result.x;
 			this.nextz = this.result.y;
 			this.distance += norm;
