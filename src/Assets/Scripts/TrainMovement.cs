@@ -751,7 +751,7 @@ public class TrainWheelsMove:MonoBehaviour
 		float dot = 0;
 		float dt = 2.5f;
 		float end_ang = 0;
-		float ang = 0;
+		float start_ang = 0;
 		float dist_ang = 0;
 		if (this.tipo_via == 1 || this.tipo_via == 3 || this.tipo_via == 4)
 		{
@@ -816,20 +816,20 @@ public class TrainWheelsMove:MonoBehaviour
 				cz1 = this.cz + this.radius * Mathf.Sin(Mathf.PI - this.ang);
 				cx2 = this.cx + this.radius * Mathf.Cos(3 * Mathf.PI / 2 - this.ang);
 				cz2 = this.cz + this.radius * Mathf.Sin(3 * Mathf.PI / 2 - this.ang);
-				ang = Mathf.Atan2(cz1 - this.cz, cx1 - this.cx);
+				start_ang = Mathf.Atan2(cz1 - this.cz, cx1 - this.cx);
 				end_ang = Mathf.Atan2(cz2 - this.cz, cx2 - this.cx);
 				dist_ang = Mathf.Atan2(this.nextz - this.cz, this.nextx - this.cx);
-				if (!(end_ang >= ang))
+				if (!(end_ang >= start_ang))
 				{
 					end_ang += 2 * Mathf.PI;
 				}
-				if (!(dist_ang >= ang))
+				if (!(dist_ang >= start_ang))
 				{
 					dist_ang += 2 * Mathf.PI;
 				}
-				ang = Mathf.Abs(dist_ang - ang);
+				start_ang = Mathf.Abs(dist_ang - start_ang);
 				end_ang = Mathf.Abs(dist_ang - end_ang);
-				dist1 = this.radius * ang;
+				dist1 = this.radius * start_ang;
 				dist2 = this.radius * end_ang;
 				if (!(dist1 >= dist2))
 				{
@@ -857,20 +857,20 @@ public class TrainWheelsMove:MonoBehaviour
 					cz1 = this.cz + this.radius * Mathf.Sin(Mathf.PI - this.ang + Mathf.PI / 2);
 					cx2 = this.cx + this.radius * Mathf.Cos(3 * Mathf.PI / 2 - this.ang + Mathf.PI / 2);
 					cz2 = this.cz + this.radius * Mathf.Sin(3 * Mathf.PI / 2 - this.ang + Mathf.PI / 2);
-					ang = Mathf.Atan2(cz1 - this.cz, cx1 - this.cx);
+					start_ang = Mathf.Atan2(cz1 - this.cz, cx1 - this.cx);
 					end_ang = Mathf.Atan2(cz2 - this.cz, cx2 - this.cx);
 					dist_ang = Mathf.Atan2(this.nextz - this.cz, this.nextx - this.cx);
-					if (!(end_ang >= ang))
+					if (!(end_ang >= start_ang))
 					{
 						end_ang += 2 * Mathf.PI;
 					}
-					if (!(dist_ang >= ang))
+					if (!(dist_ang >= start_ang))
 					{
 						dist_ang += 2 * Mathf.PI;
 					}
-					ang = Mathf.Abs(dist_ang - ang);
+					start_ang = Mathf.Abs(dist_ang - start_ang);
 					end_ang = Mathf.Abs(dist_ang - end_ang);
-					dist1 = this.radius * ang;
+					dist1 = this.radius * start_ang;
 					dist2 = this.radius * end_ang;
 					if (!(dist1 >= dist2))
 					{
