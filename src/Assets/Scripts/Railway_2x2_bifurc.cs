@@ -103,7 +103,7 @@ public class Railway_2x2_bifurc : Railway {
 	
 	public override void OnTriggerEnterNew(GameObject other) {
 		//Tocando la via
-		int other_ang ;
+		int tipo_via ;
 		if (other.tag == "trainpoint") {
 			hay_tren++;
 			animacion = true;
@@ -120,10 +120,10 @@ public class Railway_2x2_bifurc : Railway {
 				}
 			} else {
 				if (state == MODO_CURVA) {
-					other_ang = 2;
+					tipo_via = 2;
 					if (tipo_bifurcacion == 2)
-						other_ang = 6;
-					tf.setTipoVia(other_ang, transform.rotation*Vector3.right , cx, cz, ang, false );
+						tipo_via = 6;
+					tf.setTipoVia(tipo_via, transform.rotation*Vector3.right , cx, cz, ang, false );
 				} else {
 					float cx1, cz1;
 					if (tipo_bifurcacion == 1) {
