@@ -89,8 +89,7 @@ public class Railway_1x1 : Railway {
 
 	public override TrainMovement getTrain() {
 		if (currentTrainWheel != null) {
-			TrainMovement tr = currentTrainWheel.transform.parent.GetComponent<TrainMovement>() ;
-			return tr;
+			return currentTrainWheel.transform.parent.GetComponent<TrainMovement>() ;
 		} else {
 			return null;
 		}

@@ -72,10 +72,7 @@ public class Railway_2x2_bifurc : Railway {
 		int ix = (int)Mathf.Round((transform.position.x-2.5f)/5);
 		int iz = (int)Mathf.Round((transform.position.z-2.5f)/5);
 		
-		float iang1 = (ang)/(Mathf.PI/2);
-		
-		int iang = (int)Mathf.Round(iang1);
-		iang = iang % 4;
+		int iang = (int)Mathf.Round((ang)/(Mathf.PI/2)) % 4;
 		
 		ViasIndex.getInstance().addViaIndex(ix, iz , this );
 		ViasIndex.getInstance().addViaIndex(ix+1, iz , this );

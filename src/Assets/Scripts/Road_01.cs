@@ -100,13 +100,10 @@ public class Road_01 : Road {
 	}
 
 	public override CarMovement getTrain() {
-		CarMovement tr = null;
 		if (currentTrainWheel1 != null) {
-			tr = currentTrainWheel1.transform.parent.GetComponent<CarMovement>() ;
-			return tr;
+			return currentTrainWheel1.transform.parent.GetComponent<CarMovement>() ;
 		} else if (currentTrainWheel2 != null) {
-			tr = currentTrainWheel2.transform.parent.GetComponent<CarMovement>() ;
-			return tr;
+			return currentTrainWheel2.transform.parent.GetComponent<CarMovement>() ;
 		} else {
 			return null;
 		}
