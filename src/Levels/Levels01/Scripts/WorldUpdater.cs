@@ -639,16 +639,16 @@ public class WorldUpdater : MonoBehaviour
 			first = false;
 		}
 		
-		int starts = 3 + (minClicks - num_clicks);
-		if (starts < 0)
-			starts = 0;
-		if (starts > 3)
-			starts = 3;
+		int stars = 3 + (minClicks - num_clicks);
+		if (stars < 0)
+			stars = 0;
+		if (stars > 3)
+			stars = 3;
 		
 		
 		MainMenu.default_anchor = TextAnchor.MiddleLeft;
 		
-		MainMenu.showLabel (Screen.width * offset, 0, Screen.width * 0.1f, Screen.height * 0.2f, 30, "" + starts);
+		MainMenu.showLabel (Screen.width * offset, 0, Screen.width * 0.1f, Screen.height * 0.2f, 30, "" + stars);
 		aux = new Rect (Screen.width * (offset - 0.045f), Screen.width * 0.004f, Screen.width * 0.04f, Screen.width * 0.04f);
 		
 		buttonstyle.normal.background = (Texture2D)tex_star;
