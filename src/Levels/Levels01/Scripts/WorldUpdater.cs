@@ -730,15 +730,14 @@ public class WorldUpdater : MonoBehaviour
     {
         if (tutorial_on)
         {
-            float time_left = Time.realtimeSinceStartup - tutorial_time;
-            if (time_left < 1)
+            float time_elapsed = Time.realtimeSinceStartup - tutorial_time;
+            if (time_elapsed < 1)
             {
-                float alpha=time_left;
                 Color aux = GUI.color;
-                aux.a = alpha;
+                aux.a = time_elapsed;
                 GUI.color = aux;
             }
-            if (time_left > 5)
+            if (time_elapsed > 5)
                 tutorial_on = false;
 
 
