@@ -285,9 +285,9 @@ public class MainMenu : MonoBehaviour
 		
 		
 		
-		rect_lite=new Rect(Screen.width*0.4f,Screen.height*0.25f,Screen.width*0.2f,Screen.width*0.2f*(float)tex_lite.height/(float)tex_lite.width);
+		rect_lite=new Rect(Screen.width*0.4f,Screen.height*0.25f,Screen.width*0.2f,Screen.width*0.2f*tex_lite.height/tex_lite.width);
 		float w=(Screen.width*0.3f);
-		rect_full_version=new Rect(Screen.width*0.99f-w,Screen.height*0.46f,w,w*(float)tex_full_version.height/(float)tex_full_version.width);
+		rect_full_version=new Rect(Screen.width*0.99f-w,Screen.height*0.46f,w,w*tex_full_version.height/tex_full_version.width);
 		
 		int i=0;
 		tex_worlds = new Texture[LevelSelection.LevelCount.Length];
@@ -311,11 +311,11 @@ public class MainMenu : MonoBehaviour
 		
 		
 		float w_renmetra=Screen.width;
-		float h_renmetra=w_renmetra*(float)tex_renmetra.height/(float)tex_renmetra.width;
+		float h_renmetra=w_renmetra*tex_renmetra.height/tex_renmetra.width;
 		float y_renmetra=(Screen.height-h_renmetra)/2;
 		rect_renmetra=new Rect(0,y_renmetra,w_renmetra,h_renmetra);
 		
-		h_renmetra=w_renmetra*(float)tex_welcome.height/(float)tex_welcome.width;
+		h_renmetra=w_renmetra*tex_welcome.height/tex_welcome.width;
 		y_renmetra=(Screen.height-h_renmetra)/2;
 		rect_welcome=new Rect(0,y_renmetra,w_renmetra,h_renmetra);
 		
@@ -335,7 +335,7 @@ public class MainMenu : MonoBehaviour
 		
 		
 		float w_play=Screen.width*0.3f;
-		float h_play=w_play*(float)tex_playbg.height/(float)tex_playbg.width;
+		float h_play=w_play*tex_playbg.height/tex_playbg.width;
 		
 		
 		rect_button_play=new Rect(Screen.width/2-w_play/2,Screen.height/2-w_play/6,w_play,h_play);
@@ -376,7 +376,7 @@ public class MainMenu : MonoBehaviour
 		levelbuttonstyle.padding.top=(int)(bh*0.3f);
 		levelbuttonstyle.padding.right=(int)(bw*0.2f);
 		
-		bw_w=((float)Screen.width-bm*2-bm*3)/2.6f;
+		bw_w=(Screen.width-bm*2-bm*3)/2.6f;
 		
 		
 		
@@ -426,7 +426,7 @@ public class MainMenu : MonoBehaviour
 		txtBanner = www.texture;
 		
 		float w=Screen.width*0.4f;
-		float h=(float)txtBanner.height*w/(float)txtBanner.width;
+		float h=txtBanner.height*w/txtBanner.width;
 		
 		float lh=(Screen.height-h)/2;
 		rectBanner=new Rect(Screen.width*0.05f,lh,w,h);
@@ -918,7 +918,7 @@ public class MainMenu : MonoBehaviour
 	{
 		bw=bw_w;
 		
-		bh=bw*(float)tex_worlds[0].height/(float)tex_worlds[0].width;
+		bh=bw*tex_worlds[0].height/tex_worlds[0].width;
 		
 		
 		if (state == STATE_WORLD_SELECTION)
@@ -1020,7 +1020,7 @@ public class MainMenu : MonoBehaviour
 		
 		
 		bw=Screen.width*0.15f;
-		bh=bw*(float)tex_level_complete.height/(float)tex_level_complete.width;
+		bh=bw*tex_level_complete.height/tex_level_complete.width;
 		bm=Screen.width*0.005f;
 		bm2=(Screen.width-6*bw-5*bm)/2;
 		
@@ -1383,7 +1383,7 @@ public class MainMenu : MonoBehaviour
 		default_anchor=TextAnchor.UpperCenter;
 		showLabel(Screen.width*0.2f,Screen.height*0.2f,Screen.width*0.6f,Screen.height*0.3f,20,"You need "+LevelSelection.era_unlock_price+" coins to unlock all levels in this era and remove ads. Tap the button to get free coins:");
 		
-		Rect recteee=new Rect(Screen.width*0.3f,Screen.height*0.32f,Screen.width*0.4f,Screen.width*0.4f*(float)tex_get_free.height/(float)tex_get_free.width);
+		Rect recteee=new Rect(Screen.width*0.3f,Screen.height*0.32f,Screen.width*0.4f,Screen.width*0.4f*tex_get_free.height/tex_get_free.width);
 		tex_get_free=(Texture)Resources.Load("Buttons/get_free");
 		levelbuttonstyle.normal.background = (Texture2D)tex_get_free;
 		if (GUI.Button(recteee, "",levelbuttonstyle))
@@ -1398,7 +1398,7 @@ public class MainMenu : MonoBehaviour
 			
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
 			
-			if (GUI.Button(new Rect(Screen.width*0.3f,Screen.height*0.7f,Screen.width*0.4f,Screen.width*0.4f*(float)tex_get_free.height/(float)tex_get_free.width), "",levelbuttonstyle))
+			if (GUI.Button(new Rect(Screen.width*0.3f,Screen.height*0.7f,Screen.width*0.4f,Screen.width*0.4f*tex_get_free.height/tex_get_free.width), "",levelbuttonstyle))
 			{
 				currentWorld=world_selected_to_purchase;
 				
@@ -1429,12 +1429,12 @@ public class MainMenu : MonoBehaviour
 		showLabel(Screen.width*0.2f,Screen.height*0.1f,Screen.width*0.6f,Screen.height*0.3f,30,LocaleManager.getLiteral("unlock_to_continue"));
 		
 		levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
-		if (GUI.Button(new Rect(Screen.width*0.25f,Screen.height*0.26f,Screen.width*0.5f,Screen.width*0.5f*(float)tex_unlock.height/(float)tex_unlock.width), "",levelbuttonstyle))
+		if (GUI.Button(new Rect(Screen.width*0.25f,Screen.height*0.26f,Screen.width*0.5f,Screen.width*0.5f*tex_unlock.height/tex_unlock.width), "",levelbuttonstyle))
 		{
 			InAppPayments.requestPurchase(InAppPayments.unlock_game);
 
 		}
-		showLabel(Screen.width*0.25f,Screen.height*0.26f,Screen.width*0.5f,Screen.width*0.5f*(float)tex_unlock.height/(float)tex_unlock.width,40,LocaleManager.getLiteral("unlock_game"));
+		showLabel(Screen.width*0.25f,Screen.height*0.26f,Screen.width*0.5f,Screen.width*0.5f*tex_unlock.height/tex_unlock.width,40,LocaleManager.getLiteral("unlock_game"));
 		
 		
 		default_anchor=TextAnchor.UpperCenter;
