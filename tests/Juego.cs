@@ -16,7 +16,7 @@ public static class Juego
 		foreach (FieldInfo f in typeof(MainMenu).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
 			f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 		typeof(MainMenu).GetField("unlocking_level", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
-		typeof(MainMenu).GetField("fistTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+		typeof(MainMenu).GetField("firstTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 		MainMenu.default_anchor = TextAnchor.MiddleCenter;
 		InAppPayments.storePaysForTest = false;
 		Host.quit = false;

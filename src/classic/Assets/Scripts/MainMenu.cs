@@ -148,7 +148,7 @@ public class MainMenu : MonoBehaviour
 	private int correctInit;
 	
 	[System.NonSerialized]
-	static bool fistTime=true;
+	static bool firstTime=true;
 	
 	[System.NonSerialized]
 	public static TextAnchor default_anchor=TextAnchor.MiddleCenter;
@@ -390,7 +390,7 @@ public class MainMenu : MonoBehaviour
 		if (GlobalData.isLite)
 			mobileIntegration.hideAd();
 		
-		if (fistTime)
+		if (firstTime)
 		{
 			Gamecenter.init();
 			int num_executions=PlayerPrefs.GetInt("NumExecutions",0);		
@@ -412,7 +412,7 @@ public class MainMenu : MonoBehaviour
 					StartCoroutine(downloadTexture());
 				rectTextBanner=new Rect(Screen.width/2,Screen.height*0.2f,Screen.width*0.45f,Screen.height*0.6f);
 			}	
-			fistTime=false;
+			firstTime=false;
 		}
 	}
 	
