@@ -1383,10 +1383,10 @@ public class MainMenu : MonoBehaviour
 		default_anchor=TextAnchor.UpperCenter;
 		showLabel(Screen.width*0.2f,Screen.height*0.2f,Screen.width*0.6f,Screen.height*0.3f,20,"You need "+LevelSelection.era_unlock_price+" coins to unlock all levels in this era and remove ads. Tap the button to get free coins:");
 		
-		Rect recteee=new Rect(Screen.width*0.3f,Screen.height*0.32f,Screen.width*0.4f,Screen.width*0.4f*tex_get_free.height/tex_get_free.width);
+		Rect rect_get_free=new Rect(Screen.width*0.3f,Screen.height*0.32f,Screen.width*0.4f,Screen.width*0.4f*tex_get_free.height/tex_get_free.width);
 		tex_get_free=(Texture)Resources.Load("Buttons/get_free");
 		levelbuttonstyle.normal.background = (Texture2D)tex_get_free;
-		if (GUI.Button(recteee, "",levelbuttonstyle))
+		if (GUI.Button(rect_get_free, "",levelbuttonstyle))
 		{
 			AudioSource.PlayClipAtPoint(click_clip,transform.position);
 		}
