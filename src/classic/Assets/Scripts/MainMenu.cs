@@ -532,8 +532,6 @@ public class MainMenu : MonoBehaviour
 		float scale=1;
 		Vector3 Pos= new Vector3();
 		
-		int i=0;
-		
 		if (alerta_visible || mobileIntegration.id_banner!=string.Empty) GUI.enabled=false; 
 		
 		if (state == STATE_SPLASH)
@@ -1221,8 +1219,7 @@ public class MainMenu : MonoBehaviour
 	
 	public static void showLabel(float x,float y,float w,float h,float fs,string text)
 	{
-		GUIStyle textstyle = null;
-		textstyle = new GUIStyle();
+		GUIStyle textstyle = new GUIStyle();
 		textstyle.font = (Font)Resources.Load("Fonts/GLAWB",typeof(Font));
 		textstyle.normal.textColor = Color.white;
 		textstyle.alignment = default_anchor;
