@@ -6,8 +6,8 @@ public class Agulles : MonoBehaviour {
 	public GameObject bifurcacion;
 
 	public void Start(){
-		Railway_2x2_bifurc a = bifurcacion.GetComponentInChildren<Railway_2x2_bifurc>();
-		a.setPalanca (this.transform.gameObject);
+		Railway_2x2_bifurc agulla = bifurcacion.GetComponentInChildren<Railway_2x2_bifurc>();
+		agulla.setPalanca (this.transform.gameObject);
 	}
 
 	// Update is called once per frame
@@ -15,7 +15,7 @@ public class Agulles : MonoBehaviour {
 	}
 
 	public void OnMouseUp(){//quan fem clic amb el ratolí a la palanca
-		Railway_2x2_bifurc a = bifurcacion.GetComponentInChildren<Railway_2x2_bifurc>();
-		a.changeState();
+		Railway_2x2_bifurc agulla = bifurcacion.GetComponentInChildren<Railway_2x2_bifurc>();
+		agulla.changeState();
 	}
 }
